@@ -53,7 +53,7 @@ namespace NextOS
         {
             public NextOS() : base("Next OperatingSystem Alpha One", false)
             {
-                NextApp.Log.Log(LogType.EDBG, "Started OS..", "", this, System.DateTime.Now);
+                NextApp.Log.Log(LogType.EDBG, "Started OS..", "", this, DateTime.Now);
             }
 
             public override void Render()
@@ -66,7 +66,7 @@ namespace NextOS
                 // Base states are created before Background is added.
                 base.CreateStates();
                 AddState(new Background());
-                NextApp.Log.Log(LogType.EDBG, "Created initial states", "", this, System.DateTime.Now);
+                NextApp.Log.Log(LogType.EDBG, "Created initial states", "", this, DateTime.Now);
             }
 
             public override void Start()
@@ -74,12 +74,12 @@ namespace NextOS
                 // The name must match the one Background passes to its base constructor, or no
                 // state is started.
                 this.StartState("BackgroundThread");
-                NextApp.Log.Log(LogType.EDBG, "Started initial states", "", this, System.DateTime.Now);
+                NextApp.Log.Log(LogType.EDBG, "Started initial states", "", this, DateTime.Now);
 
                 SetMat();
             }
 
-            public override void OnMouseDown(System.Drawing.Point pos, MouseKey key)
+            public override void OnMouseDown(Point pos, MouseKey key)
             {
                 if (key == MouseKey.LMB)
                 {
