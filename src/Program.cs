@@ -26,7 +26,7 @@ namespace NextOS
         public class Background : NextState
         {
             public Tex2D tex1 = null;
-            public static Vector3 GRot = new Vector3(0, 0, 0);
+            public static Vector3 GRot = Vector3.Zero;
             /// <summary>
             /// The state is registered under the name "BackgroundThread"; true and 40 go to
             /// NextState unchanged.
