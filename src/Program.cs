@@ -19,8 +19,7 @@ namespace NextOS
     {
         static void Main(string[] args)
         {
-            NextOS os = new NextOS();
-            os.Run();
+            new NextOS().Run();
         }
 
         public class Background : NextState
